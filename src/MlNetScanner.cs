@@ -70,7 +70,7 @@ public class MlNetScanner
         binaryFormatter.Serialize(memoryStream, listViewItem);
         // GetBuffer returns the whole internal buffer, which can be longer than the data written.
         // Position marks the end of the serialized bytes.
-        return System.Convert.ToBase64String(memoryStream.GetBuffer(), 0, (int)memoryStream.Position);
+        return Convert.ToBase64String(memoryStream.GetBuffer(), 0, (int)memoryStream.Position);
     }
     public string GetTreeNodeText() { return treeNode.Text; }
     public void SetTreeNodeText(string value) { treeNode.Text = value; }
@@ -99,6 +99,6 @@ public class MlNetScanner
         MemoryStream memoryStream = new MemoryStream();
         BinaryFormatter binaryFormatter = new BinaryFormatter();
         binaryFormatter.Serialize(memoryStream,rootTreeNode);
-        return System.Convert.ToBase64String(memoryStream.GetBuffer(), 0, (int)memoryStream.Position);
+        return Convert.ToBase64String(memoryStream.GetBuffer(), 0, (int)memoryStream.Position);
     }
 }
